@@ -287,7 +287,8 @@ namespace GeneXus.Security.API {
                      AV49RepositorySSORest = AV23GUIDRepository;
                   }
                   new gamexpandscopefullcontrol(context ).execute(  AV15CacheRepository,  AV10Application,  "v20",  AV36Scope, out  AV36Scope) ;
-                  new gamapplicationvalidscopes(context ).execute(  AV15CacheRepository,  AV10Application,  "v20", ref  AV36Scope, out  AV19GAMApplicationValidScopes_SDT, out  AV18Errors) ;
+                  new gamapplicationvalidscopes(context ).execute(  AV15CacheRepository,  AV10Application,  "v20", ref  AV36Scope, out  AV19GAMApplicationValidScopes_SDT, out  AV58ScopeErrors) ;
+                  AV18Errors.AddRange(AV58ScopeErrors);
                   if ( AV15CacheRepository.gxTpr_Enabletracing > 0 )
                   {
                      context.StatusMessage( "GAMTrace-&ApplicationCliSecret:" + "********" );
@@ -356,6 +357,11 @@ namespace GeneXus.Security.API {
                   if ( AV39StatusCode == 0 )
                   {
                      new gamgetapplicationbyclientid(context).execute( AV15CacheRepository, AV11ApplicationCliId, out  AV10Application, out  AV18Errors) ;
+                     if ( AV18Errors.Count > 0 )
+                     {
+                        AV39StatusCode = 401;
+                        AV40StatusDsc = "invalid_client";
+                     }
                   }
                   if ( AV15CacheRepository.gxTpr_Enabletracing > 0 )
                   {
@@ -402,7 +408,7 @@ namespace GeneXus.Security.API {
             context.StatusMessage( "GAMTrace-==ValidClientApp ++++++" );
             context.StatusMessage( "GAMTrace-&Application:" + AV10Application.ToJSonString(false, true) );
          }
-         if ( ( StringUtil.StrCmp(AV22GrantType, "password") == 0 ) || ( StringUtil.StrCmp(AV22GrantType, "authorization_code") == 0 ) )
+         if ( ( StringUtil.StrCmp(AV22GrantType, "password") == 0 ) || ( StringUtil.StrCmp(AV22GrantType, "authorization_code") == 0 ) || ( StringUtil.StrCmp(AV22GrantType, "refresh_token") == 0 ) )
          {
             if ( StringUtil.StrCmp(AV10Application.gxTpr_Clientsecret, AV12ApplicationCliSecret) != 0 )
             {
@@ -437,6 +443,13 @@ namespace GeneXus.Security.API {
                AV50GAMGetOauthAccessToken_IN.gxTpr_Login2steps = false;
                AV50GAMGetOauthAccessToken_IN.gxTpr_Repositoryssorest = AV49RepositorySSORest;
                new gamgetoauthaccesstoken(context ).execute(  AV15CacheRepository,  AV10Application,  AV21GAMOauthAuthentication_in,  AV50GAMGetOauthAccessToken_IN, out  AV33RedirURL, out  AV31OUT_AccessCode, out  AV37Session, out  AV20Oauth20AccessTokenSDT, out  AV27isOK, out  AV18Errors) ;
+            }
+            else
+            {
+               AV17Error = new SdtErrorSDT(context);
+               AV17Error.gxTpr_Code = 60;
+               AV17Error.gxTpr_Message = StringUtil.Format( gxdomaingamerrormessages.getDescription(context,AV17Error.gxTpr_Code), "authentication_type_name", "", "", "", "", "", "", "", "");
+               AV18Errors.Add(AV17Error, 0);
             }
          }
          else if ( StringUtil.StrCmp(AV22GrantType, "authorization_code") == 0 )
@@ -657,6 +670,7 @@ namespace GeneXus.Security.API {
       private GxHttpRequest AV24HttpRequest ;
       private GxHttpResponse AV25HttpResponse ;
       private GXBaseCollection<SdtErrorSDT> AV18Errors;
+      private GXBaseCollection<SdtErrorSDT> AV58ScopeErrors;
       private SdtApplicationSDT AV10Application ;
       private SdtCacheRepository AV15CacheRepository ;
       private SdtCacheRepository_Authentication AV55AuthenticationType ;

@@ -119,6 +119,7 @@ public class EndpointTests
       AssertError( Post( PasswordForm.Replace( "admin123", "wrong" ) ), HttpStatusCode.Unauthorized, 11 );
       AssertError( Post( PasswordForm.Replace( "client_id=webclient", "client_id=" ) ), HttpStatusCode.Unauthorized, 17 );
       AssertError( Post( PasswordForm + "&use_2fa=true" ), HttpStatusCode.Unauthorized, 23 );
+      AssertError( Post( PasswordForm + "&authentication_type_name=nosuch" ), HttpStatusCode.Unauthorized, 60 );
    }
 
    [Fact]
@@ -142,6 +143,7 @@ public class EndpointTests
    {
       JsonNode first = Token( Post( PasswordForm ) );
       string form = "grant_type=refresh_token&client_id=webclient&client_secret=webclient-secret&refresh_token=" + first["refresh_token"];
+      AssertError( Post( form.Replace( "webclient-secret", "wrong" ) ), HttpStatusCode.Unauthorized, 116 );
       JsonNode second = Token( Post( form ) );
       Assert.NotEqual( (string)first["access_token"], (string)second["access_token"] );
       Assert.NotEqual( (string)first["refresh_token"], (string)second["refresh_token"] );
@@ -164,7 +166,9 @@ public class EndpointTests
       Assert.Equal( invalidRequest, Post( "grant_type=client_credentials", "webclient:webclient-secret" ) );
       Assert.Equal( invalidRequest, Post( "grant_type=client_credentials&scope=a%22b", "webclient:webclient-secret" ) );
       Assert.Equal( invalidRequest, Post( "grant_type=client_credentials&scope=api.read&client_id=webclient" ) );
-      Assert.Equal( (HttpStatusCode.Unauthorized, "{\"error\":\"invalid_client\"}"), Post( "grant_type=client_credentials&scope=api.read", "webclient:wrong" ) );
+      Answer invalidClient = (HttpStatusCode.Unauthorized, "{\"error\":\"invalid_client\"}");
+      Assert.Equal( invalidClient, Post( "grant_type=client_credentials&scope=api.read", "webclient:wrong" ) );
+      Assert.Equal( invalidClient, Post( "grant_type=client_credentials&scope=api.read", "nosuch:webclient-secret" ) );
    }
 
    [Fact]
