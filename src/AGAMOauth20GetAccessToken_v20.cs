@@ -76,8 +76,7 @@ namespace GeneXus.Security.API {
 
       void executePrivate( )
       {
-         /* Execute user subroutine: S111 */
-         S111 ();
+         LoadVars ();
          if ( returnInSub )
          {
             cleanup();
@@ -85,8 +84,7 @@ namespace GeneXus.Security.API {
          }
          if ( AV18Errors.Count == 0 )
          {
-            /* Execute user subroutine: S131 */
-            S131 ();
+            ValidClientApp ();
             if ( returnInSub )
             {
                cleanup();
@@ -94,8 +92,7 @@ namespace GeneXus.Security.API {
             }
             if ( AV18Errors.Count == 0 )
             {
-               /* Execute user subroutine: S141 */
-               S141 ();
+               ValidGrantType ();
                if ( returnInSub )
                {
                   cleanup();
@@ -103,15 +100,13 @@ namespace GeneXus.Security.API {
                }
             }
          }
-         /* Execute user subroutine: S151 */
-         S151 ();
+         GenerateResponse ();
          if ( returnInSub )
          {
             cleanup();
             if (true) return;
          }
-         /* Execute user subroutine: S121 */
-         S121 ();
+         PrintResponse ();
          if ( returnInSub )
          {
             cleanup();
@@ -125,9 +120,8 @@ namespace GeneXus.Security.API {
          cleanup();
       }
 
-      protected void S111( )
+      protected void LoadVars( )
       {
-         /* 'LOADVARS' Routine */
          returnInSub = false;
          AV8AccessCode = "";
          if ( StringUtil.StrCmp(AV24HttpRequest.Method, "POST") == 0 )
@@ -162,8 +156,7 @@ namespace GeneXus.Security.API {
             {
                AV39StatusCode = 401;
                AV41StringResponse = ((SdtErrorSDT)AV18Errors.Item(1)).ToJSonString(false, true);
-               /* Execute user subroutine: S121 */
-               S121 ();
+               PrintResponse ();
                if (returnInSub) return;
                context.nUserReturn = 1;
                if ( context.WillRedirect( ) )
@@ -399,9 +392,8 @@ namespace GeneXus.Security.API {
          }
       }
 
-      protected void S131( )
+      protected void ValidClientApp( )
       {
-         /* 'VALIDCLIENTAPP' Routine */
          returnInSub = false;
          if ( AV15CacheRepository.gxTpr_Enabletracing > 0 )
          {
@@ -420,9 +412,8 @@ namespace GeneXus.Security.API {
          }
       }
 
-      protected void S141( )
+      protected void ValidGrantType( )
       {
-         /* 'VALIDGRANTTYPE' Routine */
          returnInSub = false;
          if ( AV15CacheRepository.gxTpr_Enabletracing > 0 )
          {
@@ -470,9 +461,8 @@ namespace GeneXus.Security.API {
          }
       }
 
-      protected void S151( )
+      protected void GenerateResponse( )
       {
-         /* 'GENERATERESPONSE' Routine */
          returnInSub = false;
          if ( AV15CacheRepository.gxTpr_Enabletracing > 0 )
          {
@@ -537,9 +527,8 @@ namespace GeneXus.Security.API {
          }
       }
 
-      protected void S121( )
+      protected void PrintResponse( )
       {
-         /* 'PRINTRESPONSE' Routine */
          returnInSub = false;
          if ( AV39StatusCode == 0 )
          {
