@@ -185,7 +185,7 @@ namespace GeneXus.Security.API {
                   {
                      context.StatusMessage( "GAMTrace-&KeyParameters:" + "********" );
                   }
-                  new gamgetaccesstokenkeyparameters(context ).execute(  AV15CacheRepository,  AV10Application,  AV29KeyParameters, out  AV22GrantType, out  AV12ApplicationCliSecret, out  AV36Scope, out  AV46UserName, out  AV47UserPassword, out  AV44UserAutTypeName, out  AV48INitialProperties, out  AV35RequestTokenType, out  AV9AdditionalParameters, out  AV8AccessCode, out  AV32RedirectURL, out  AV34RefreshToken, out  AV18Errors) ;
+                  new gamgetaccesstokenkeyparameters(context ).execute(  AV15CacheRepository,  AV10Application,  AV29KeyParameters, out  AV22GrantType, out  AV12ApplicationCliSecret, out  AV36Scope, out  AV46UserName, out  AV47UserPassword, out  AV44UserAutTypeName, out  AV48InitialProperties, out  AV35RequestTokenType, out  AV9AdditionalParameters, out  AV8AccessCode, out  AV32RedirectURL, out  AV34RefreshToken, out  AV18Errors) ;
                }
             }
             if ( AV18Errors.Count == 0 )
@@ -201,7 +201,7 @@ namespace GeneXus.Security.API {
                      AV44UserAutTypeName = AV24HttpRequest.GetValue("authentication_type_name");
                      AV53VarUseTwoFactorAuth = AV24HttpRequest.GetValue("use_2fa");
                      AV54VarOTPStep = AV24HttpRequest.GetValue("otp_step");
-                     AV48INitialProperties = AV24HttpRequest.GetValue("initial_properties");
+                     AV48InitialProperties = AV24HttpRequest.GetValue("initial_properties");
                      AV35RequestTokenType = AV24HttpRequest.GetValue("request_token_type");
                      AV9AdditionalParameters = AV24HttpRequest.GetValue("additional_parameters");
                      AV49RepositorySSORest = AV24HttpRequest.GetValue("repository_ssorest");
@@ -248,9 +248,9 @@ namespace GeneXus.Security.API {
                      AV52OTPStep = (short)(NumberUtil.Val( AV54VarOTPStep, "."));
                      AV21GAMOauthAuthentication_in.gxTpr_Otpstep = AV52OTPStep;
                   }
-                  if ( ! String.IsNullOrEmpty(StringUtil.RTrim( AV48INitialProperties)) )
+                  if ( ! String.IsNullOrEmpty(StringUtil.RTrim( AV48InitialProperties)) )
                   {
-                     AV21GAMOauthAuthentication_in.gxTpr_Properties.FromJSonString(AV48INitialProperties, null);
+                     AV21GAMOauthAuthentication_in.gxTpr_Properties.FromJSonString(AV48InitialProperties, null);
                   }
                   AV35RequestTokenType = StringUtil.Trim( StringUtil.Lower( AV35RequestTokenType));
                   if ( ! String.IsNullOrEmpty(StringUtil.RTrim( AV35RequestTokenType)) )
@@ -287,7 +287,7 @@ namespace GeneXus.Security.API {
                      context.StatusMessage( "GAMTrace-&ApplicationCliSecret:" + "********" );
                      context.StatusMessage( "GAMTrace-&Scope:" + AV36Scope );
                      context.StatusMessage( "GAMTrace-&UserAutTypeName:" + AV44UserAutTypeName );
-                     context.StatusMessage( "GAMTrace-&InitialProperties:" + AV48INitialProperties );
+                     context.StatusMessage( "GAMTrace-&InitialProperties:" + AV48InitialProperties );
                      context.StatusMessage( "GAMTrace-&RequestTokenType:" + AV35RequestTokenType );
                      context.StatusMessage( "GAMTrace-&GAMOauthAuthentication_in:" + AV21GAMOauthAuthentication_in.ToJSonString(false, true) );
                      context.StatusMessage( "GAMTrace-&RepositorySSORest:" + AV49RepositorySSORest );
@@ -585,7 +585,7 @@ namespace GeneXus.Security.API {
          AV46UserName = "";
          AV47UserPassword = "";
          AV44UserAutTypeName = "";
-         AV48INitialProperties = "";
+         AV48InitialProperties = "";
          AV35RequestTokenType = "";
          AV9AdditionalParameters = "";
          AV32RedirectURL = "";
@@ -633,7 +633,7 @@ namespace GeneXus.Security.API {
       private string AV12ApplicationCliSecret ;
       private string AV47UserPassword ;
       private string AV44UserAutTypeName ;
-      private string AV48INitialProperties ;
+      private string AV48InitialProperties ;
       private string AV35RequestTokenType ;
       private string AV9AdditionalParameters ;
       private string AV34RefreshToken ;
