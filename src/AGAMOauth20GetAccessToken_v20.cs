@@ -16,7 +16,7 @@ namespace GeneXus.Security.API {
          initialize();
          if ( String.IsNullOrEmpty(StringUtil.RTrim( context.GetCookie( "GX_SESSION_ID"))) )
          {
-            gxcookieaux = context.SetCookie( "GX_SESSION_ID", Encrypt64( Encryption.Crypto.GetEncryptionKey( ), Encryption.Crypto.GetServerKey( )), "", DateTime.MinValue, "", (int)(context.GetHttpSecure( )));
+            gxcookieaux = context.SetCookie( "GX_SESSION_ID", Encrypt64( Encryption.Crypto.GetEncryptionKey( ), Encryption.Crypto.GetServerKey( )), "", DateTime.MinValue, "", context.GetHttpSecure( ));
          }
          GXKey = Decrypt64( context.GetCookie( "GX_SESSION_ID"), Encryption.Crypto.GetServerKey( ));
          if ( nGotPars == 0 )
@@ -155,7 +155,7 @@ namespace GeneXus.Security.API {
             if ( AV18Errors.Count > 0 )
             {
                AV39StatusCode = 401;
-               AV41StringResponse = ((SdtErrorSDT)AV18Errors.Item(1)).ToJSonString(false, true);
+               AV41StringResponse = AV18Errors.Item(1).ToJSonString(false, true);
                PrintResponse ();
                if (returnInSub) return;
                context.nUserReturn = 1;
@@ -474,17 +474,17 @@ namespace GeneXus.Security.API {
             if ( StringUtil.StrCmp(AV22GrantType, "password") == 0 )
             {
                AV39StatusCode = 401;
-               AV41StringResponse = ((SdtErrorSDT)AV18Errors.Item(1)).ToJSonString(false, true);
+               AV41StringResponse = AV18Errors.Item(1).ToJSonString(false, true);
             }
             else if ( StringUtil.StrCmp(AV22GrantType, "authorization_code") == 0 )
             {
                AV39StatusCode = 417;
-               AV41StringResponse = ((SdtErrorSDT)AV18Errors.Item(1)).ToJSonString(false, true);
+               AV41StringResponse = AV18Errors.Item(1).ToJSonString(false, true);
             }
             else if ( StringUtil.StrCmp(AV22GrantType, "refresh_token") == 0 )
             {
                AV39StatusCode = 401;
-               AV41StringResponse = ((SdtErrorSDT)AV18Errors.Item(1)).ToJSonString(false, true);
+               AV41StringResponse = AV18Errors.Item(1).ToJSonString(false, true);
             }
             else if ( StringUtil.StrCmp(AV22GrantType, "client_credentials") == 0 )
             {
@@ -494,7 +494,7 @@ namespace GeneXus.Security.API {
             else
             {
                AV39StatusCode = 400;
-               AV41StringResponse = ((SdtErrorSDT)AV18Errors.Item(1)).ToJSonString(false, true);
+               AV41StringResponse = AV18Errors.Item(1).ToJSonString(false, true);
             }
          }
          else
@@ -534,7 +534,7 @@ namespace GeneXus.Security.API {
          {
             AV39StatusCode = 200;
          }
-         AV25HttpResponse.Response.StatusCode = (int)(AV39StatusCode);
+         AV25HttpResponse.Response.StatusCode = AV39StatusCode;
          if ( ! context.isAjaxRequest( ) )
          {
             AV25HttpResponse.AppendHeader(context.GetMessage( "Content-Type", ""), context.GetMessage( "application/json", ""));
