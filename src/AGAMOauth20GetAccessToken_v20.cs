@@ -80,7 +80,7 @@ namespace GeneXus.Security.API {
          if ( returnInSub )
          {
             cleanup();
-            if (true) return;
+            return;
          }
          if ( AV18Errors.Count == 0 )
          {
@@ -88,7 +88,7 @@ namespace GeneXus.Security.API {
             if ( returnInSub )
             {
                cleanup();
-               if (true) return;
+               return;
             }
             if ( AV18Errors.Count == 0 )
             {
@@ -96,7 +96,7 @@ namespace GeneXus.Security.API {
                if ( returnInSub )
                {
                   cleanup();
-                  if (true) return;
+                  return;
                }
             }
          }
@@ -104,13 +104,13 @@ namespace GeneXus.Security.API {
          if ( returnInSub )
          {
             cleanup();
-            if (true) return;
+            return;
          }
          PrintResponse ();
          if ( returnInSub )
          {
             cleanup();
-            if (true) return;
+            return;
          }
          if ( context.WillRedirect( ) )
          {
@@ -133,7 +133,7 @@ namespace GeneXus.Security.API {
                AV17Error.gxTpr_Code = 60;
                AV17Error.gxTpr_Message = StringUtil.Format( gxdomaingamerrormessages.getDescription(context,AV17Error.gxTpr_Code), "ContentType", "", "", "", "", "", "", "", "");
                AV18Errors.Add(AV17Error, 0);
-               if (true) return;
+               return;
             }
             AV11ApplicationCliId = AV24HttpRequest.GetValue("client_id");
             AV23GUIDRepository = AV24HttpRequest.GetValue("repository");
@@ -165,7 +165,7 @@ namespace GeneXus.Security.API {
                   context.wjLoc = "";
                }
                returnInSub = true;
-               if (true) return;
+               return;
             }
             if ( StringUtil.StrCmp(AV22GrantType, "client_credentials") != 0 )
             {
@@ -368,7 +368,7 @@ namespace GeneXus.Security.API {
                   AV17Error.gxTpr_Code = 292;
                   AV17Error.gxTpr_Message = gxdomaingamerrormessages.getDescription(context,AV17Error.gxTpr_Code);
                   AV18Errors.Add(AV17Error, 0);
-                  if (true) return;
+                  return;
                }
             }
          }
@@ -383,7 +383,7 @@ namespace GeneXus.Security.API {
                   context.wjLoc = "";
                }
                returnInSub = true;
-               if (true) return;
+               return;
             }
             AV17Error = new SdtErrorSDT(context);
             AV17Error.gxTpr_Code = 48;
